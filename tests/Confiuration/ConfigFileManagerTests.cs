@@ -15,7 +15,7 @@ namespace Testing.Helpers.Tests.Confiuration
         [SetUp]
         public void SetUp()
         {
-            _folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            _folder = StubState.NewFolder();
             _exePath = Path.Combine(_folder, "app.exe");
             File.WriteAllText(_exePath, string.Empty);
             File.WriteAllText(

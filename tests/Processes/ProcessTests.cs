@@ -21,7 +21,7 @@ namespace Testing.Helpers.Tests.Processes
         [SetUp]
         public void SetUp()
         {
-            _folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            _folder = StubState.NewFolder();
             _sleeper = Path.Combine(_folder, _sleeperName);
             File.Copy("/bin/sleep", _sleeper);
             MakeScript("exec " + _sleeper + " 30", "hang");
