@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.ServiceProcess;
 using NUnit.Framework;
@@ -24,7 +23,6 @@ namespace Testing.Helpers.Tests.Processes
             File.WriteAllText(_exePath, string.Empty);
             string installUtil = Path.Combine(Directory.CreateDirectory(_installUtilFolder).FullName, "InstallUtil.exe");
             File.Copy(Path.Combine(TestContext.CurrentContext.TestDirectory, "stubs", "InstallUtil"), installUtil, true);
-            Process.Start("chmod", "+x " + installUtil).WaitForExit();
         }
 
         [Test]
