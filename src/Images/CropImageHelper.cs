@@ -17,9 +17,11 @@ namespace Testing.Helpers.Images
         {
             // Converts the image to a Bitmap first, since Clone with a crop rectangle exists only
             // on Bitmap; a cropArea outside the image throws.
-            var bitmapImage = new Bitmap(img);
-            Bitmap croppedImage = bitmapImage.Clone(cropArea, bitmapImage.PixelFormat);
-            return croppedImage;
+            using (var bitmapImage = new Bitmap(img))
+            {
+                Bitmap croppedImage = bitmapImage.Clone(cropArea, bitmapImage.PixelFormat);
+                return croppedImage;
+            }
         }
     }
 }

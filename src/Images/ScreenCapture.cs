@@ -161,8 +161,10 @@ namespace Testing.Helpers.Images
             {
                 image = ScreenCapture.CaptureImage(handle, rect);
             }
-            // The image is not disposed after saving.
-            image.Save(filename, format);
+            using (image)
+            {
+                image.Save(filename, format);
+            }
         }
 
     }

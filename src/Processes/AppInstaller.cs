@@ -10,10 +10,9 @@ namespace Testing.Helpers.Processes
     {
         public static void InstallAppInQuiteMode(string setupFilePath, string arguments, int timeout)
         {
-            const string command = "/q /i {0} {1}";
+            const string command = "/q /i \"{0}\" {1}";
 
-            // The setup path is inserted unquoted, so a path containing spaces splits into several
-            // msiexec arguments.
+            // The setup path is quoted, so a path containing spaces stays one msiexec argument.
             string processArgs = string.Format(CultureInfo.CurrentCulture, command, setupFilePath, arguments);
             const string fileName = "msiexec";
             ProcessHelper.RunProcess(fileName, processArgs, timeout);

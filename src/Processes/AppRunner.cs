@@ -53,6 +53,7 @@ namespace Testing.Helpers.Processes
                 // Kill only requests termination and does not wait for it, so a process may still
                 // be exiting when the loop ends.
                 process.Kill();
+                process.Dispose();
             }
         }
 
@@ -65,7 +66,13 @@ namespace Testing.Helpers.Processes
         {
             // The check is by name only, so any process that happens to share the name counts as
             // running.
-            bool isAppRunning = Process.GetProcessesByName(appProcessName).Length > 0;
+            Process[] appProcesses = Process.GetProcessesByName(appProcessName);
+            bool isAppRunning = appProcesses.Length > 0;
+            foreach (Process process in appProcesses)
+            {
+                process.Dispose();
+            }
+
             return isAppRunning;
         }
     }

@@ -25,9 +25,9 @@ namespace Testing.Helpers.Processes
         /// <param name="timeout">Таймаут ожидания установки сервиса.</param>
         public static void InstallService(string servicePath, int timeout)
         {
-            // Installs with the path as the only argument; InstallUtil's default action is to
-            // install.
-            ManageServiceInstallation(servicePath, timeout);
+            // Installs with the quoted path as the only argument; InstallUtil's default action is
+            // to install.
+            ManageServiceInstallation("\"" + servicePath + "\"", timeout);
         }
 
         /// <summary>
@@ -37,8 +37,8 @@ namespace Testing.Helpers.Processes
         /// <param name="timeout">Таймаут ожидания удаления сервиса.</param>
         public static void UninstallService(string servicePath, int timeout)
         {
-            // The path is not quoted, so a path containing spaces is split by InstallUtil.
-            string args = "/u " + servicePath;
+            // The path is quoted, so a path containing spaces stays one InstallUtil argument.
+            string args = "/u \"" + servicePath + "\"";
             ManageServiceInstallation(args, timeout);
         }
 
@@ -72,9 +72,10 @@ namespace Testing.Helpers.Processes
             // match.
             foreach (var managementObject in managementObjects.Where(mo => mo.GetPropertyValue("Name").ToString() == name))
             {
-                // Trims the quotes around a quoted path, but any command-line arguments after the
-                // path stay in the result.
-                path = managementObject.GetPropertyValue("PathName").ToString().Trim('"');
+                // A quoted path ends at its closing quote, so command-line arguments after it are
+                // left out; an unquoted path is returned whole.
+                path = managementObject.GetPropertyValue("PathName").ToString();
+                path = path.StartsWith("\"", StringComparison.Ordinal) ? path.Split('"')[1] : path;
             }
 
             return path;
@@ -212,8 +213,6 @@ namespace Testing.Helpers.Processes
 
                 process.WaitForExit(timeout);
 
-                // The exit code is not checked, so a failed installation that exits in time counts
-                // as success.
                 if (!process.HasExited)
                 {
                     throw new TestExecutionException(
@@ -222,6 +221,17 @@ namespace Testing.Helpers.Processes
                             "Service installation «{0}» wasn't completed during timeout {1} ms.",
                             arguments,
                             timeout));
+                }
+
+                // A failed installation that exits in time has a nonzero exit code.
+                if (process.ExitCode != 0)
+                {
+                    throw new TestExecutionException(
+                        string.Format(
+                            CultureInfo.InvariantCulture,
+                            "Service installation «{0}» failed with exit code {1}.",
+                            arguments,
+                            process.ExitCode));
                 }
             }
             finally
@@ -232,6 +242,8 @@ namespace Testing.Helpers.Processes
                 {
                     process.Kill();
                 }
+
+                process?.Dispose();
             }
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using NUnit.Framework;
 using Testing.Helpers.DataStructures.Tree;
 
@@ -27,6 +28,7 @@ namespace Testing.Helpers.Tests.DataStructures
             var copy = new SimpleTree(tree);
 
             Assert.IsTrue(copy.Equals(tree));
+            Assert.IsTrue(new HashSet<TreeNode> { tree.Children[0] }.Contains(copy.Children[0]));
             Assert.AreSame(copy.Children[0], copy.Children[0].Children[0].Parent);
 
             copy.Children[0].Children[0].Children[0].Value = "X";

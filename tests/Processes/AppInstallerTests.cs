@@ -26,7 +26,7 @@ namespace Testing.Helpers.Tests.Processes
         [Test]
         public void InstallPassesThePackageAndItsProperties()
         {
-            string package = Path.Combine(_state, "Helpers.msi");
+            string package = Path.Combine(Directory.CreateDirectory(Path.Combine(_state, "Program Files")).FullName, "Helpers.msi");
             File.WriteAllText(package, string.Empty);
 
             AppInstaller.InstallAppInQuiteMode(package, "INSTALLDIR=/opt/helpers", 10000);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.ServiceProcess;
 using NUnit.Framework;
+using Testing.Helpers.Assertion;
 using Testing.Helpers.Processes;
 
 namespace Testing.Helpers.Tests.Processes
@@ -19,7 +20,7 @@ namespace Testing.Helpers.Tests.Processes
         [SetUp]
         public void SetUp()
         {
-            _exePath = Path.Combine(StubState.NewFolder(), "HelpersService.exe");
+            _exePath = Path.Combine(Directory.CreateDirectory(Path.Combine(StubState.NewFolder(), "Program Files")).FullName, "HelpersService.exe");
             File.WriteAllText(_exePath, string.Empty);
             string installUtil = Path.Combine(Directory.CreateDirectory(_installUtilFolder).FullName, "InstallUtil.exe");
             File.Copy(Path.Combine(TestContext.CurrentContext.TestDirectory, "stubs", "InstallUtil"), installUtil, true);
@@ -45,6 +46,13 @@ namespace Testing.Helpers.Tests.Processes
             WindowsServiceHelper.UninstallService(_exePath, 10000);
             Assert.IsFalse(WindowsServiceHelper.CheckServiceIsInstalled("HelpersService"));
             Assert.IsNull(WindowsServiceHelper.GetInstalledServiceExePath("HelpersService"));
+        }
+
+        [Test]
+        public void InstallingAMissingExeThrows()
+        {
+            Assert.Throws<TestExecutionException>(
+                () => WindowsServiceHelper.InstallService(Path.Combine(Path.GetDirectoryName(_exePath), "Missing.exe"), 10000));
         }
 
         [Test]

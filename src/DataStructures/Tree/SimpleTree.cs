@@ -105,9 +105,8 @@ namespace Testing.Helpers.DataStructures.Tree
 
         public override int GetHashCode()
         {
-            // Based on List reference identity rather than content, so two trees that are Equals
-            // can hash differently, which makes the type unreliable as a dictionary key.
-            return Children.GetHashCode() ^ Children.Count.GetHashCode();
+            // Built from the top-level nodes' hashes in order, so trees that are Equals hash alike.
+            return Children.Aggregate(0, (hash, child) => (hash * 31) ^ child.GetHashCode()) ^ Children.Count.GetHashCode();
         }
 
         public override string ToString()

@@ -62,9 +62,8 @@ namespace Testing.Helpers.DataStructures.Tree
                 return false;
             }
 
-            // A null Value on this node throws, while a null on the other node only compares as
-            // unequal.
-            if (!Value.Equals(other.Value))
+            // Two null values are equal; a null and a non-null value are not.
+            if (!string.Equals(Value, other.Value))
             {
                 return false;
             }
@@ -93,8 +92,8 @@ namespace Testing.Helpers.DataStructures.Tree
 
         public override int GetHashCode()
         {
-            // Children is a distinct List per node, so equal nodes generally hash differently.
-            return Children.GetHashCode() ^ Children.Count.GetHashCode();
+            // Built from what Equals compares, so equal nodes hash alike.
+            return (Value ?? string.Empty).GetHashCode() ^ Children.Count.GetHashCode();
         }
 
         public override string ToString()
