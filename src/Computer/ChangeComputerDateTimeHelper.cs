@@ -11,7 +11,7 @@ namespace Testing.Helpers.Computer
     public static class ChangeComputerDateTimeHelper
     {
         /// <summary>
-        /// Declared but not called by the methods shown.
+        /// Declared but not called.
         /// </summary>
         [DllImport("kernel32.dll")]
         private static extern void GetSystemTime(ref SYSTEMTIME lpSystemTime);

@@ -9,7 +9,7 @@ namespace Testing.Helpers.Extensions
         /// </summary>
         /// <param name="dateTime">An original date.</param>
         /// <param name="otherDateTime">An other date.</param>
-        /// <returns><see langword="true"/> - дates are equal, <see langword="false"/> - дates are not equal.</returns>
+        /// <returns><see langword="true"/> - dates are equal, <see langword="false"/> - dates are not equal.</returns>
         public static bool EqualsTo(this DateTime? dateTime, DateTime? otherDateTime)
         {
             if (dateTime.HasValue)

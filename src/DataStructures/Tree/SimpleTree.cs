@@ -10,7 +10,7 @@ namespace Testing.Helpers.DataStructures.Tree
     public class SimpleTree : IEquatable<SimpleTree>
     {
         /// <summary>
-        /// LEVel PRefix is used to build such a structure:
+        /// The level prefix is used to build such a structure:
         /// --Level1
         /// |--Level1_2
         /// ----Level1_3
