@@ -71,7 +71,7 @@ namespace Testing.Helpers.Computer
             // UTC.
             DateTime utcDateTime = dateTime.ToUniversalTime();
 
-            var currentUniversalDateTime = new SYSTEMTIME
+            var universalSystemTime = new SYSTEMTIME
             {
                 wYear = (ushort)utcDateTime.Year,
                 wMonth = (ushort)utcDateTime.Month,
@@ -85,7 +85,7 @@ namespace Testing.Helpers.Computer
 
             // SetSystemTime returns zero on failure, for instance when the process lacks the
             // privilege to change the system time.
-            if (SetSystemTime(ref currentUniversalDateTime) == 0)
+            if (SetSystemTime(ref universalSystemTime) == 0)
             {
                 throw new TestExecutionException("Не получилось установить локальное время компьютера.");
             }

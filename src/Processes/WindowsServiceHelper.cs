@@ -120,17 +120,17 @@ namespace Testing.Helpers.Processes
                 // return false.
                 serviceController.WaitForStatus(ServiceControllerStatus.Running, timeoutTimeSpan);
             }
-            catch (Win32Exception message)
+            catch (Win32Exception exception)
             {
                 throw new TestExecutionException(
                     string.Format(
                         CultureInfo.InvariantCulture,
                         "Failed to start the service «{0}».\n" + "{1}" + "\n" + "Service status «{2}»",
                         serviceController.DisplayName,
-                        message.Message,
+                        exception.Message,
                         serviceController.Status));
             }
-            catch (System.ServiceProcess.TimeoutException message)
+            catch (System.ServiceProcess.TimeoutException exception)
             {
                 throw new TestExecutionException(
                     string.Format(
@@ -138,7 +138,7 @@ namespace Testing.Helpers.Processes
                         "Failed to start the service «{0}» during a timeout «{1}» mc.\n" + "{2}" + "\n" + "Service status {3}",
                         serviceController.DisplayName,
                         timeout,
-                        message.Message,
+                        exception.Message,
                         serviceController.Status));
             }
         }
@@ -167,17 +167,17 @@ namespace Testing.Helpers.Processes
                 serviceController.Stop();
                 serviceController.WaitForStatus(ServiceControllerStatus.Stopped, timeoutTimeSpan);
             }
-            catch (Win32Exception message)
+            catch (Win32Exception exception)
             {
                 throw new TestExecutionException(
                     string.Format(
                         CultureInfo.InvariantCulture,
                         "Failed to stop the service  «{0}».\n" + "{1}" + "\n" + "Service status {2}",
                         serviceController.DisplayName,
-                        message.Message,
+                        exception.Message,
                         serviceController.Status));
             }
-            catch (System.ServiceProcess.TimeoutException message)
+            catch (System.ServiceProcess.TimeoutException exception)
             {
                 throw new TestExecutionException(
                     string.Format(
@@ -185,7 +185,7 @@ namespace Testing.Helpers.Processes
                         "Failed to stop the service «{0}» during a timeout «{1}» ms.\n" + "{2}" + "\n" + "Service status {3}",
                         serviceController.DisplayName,
                         timeout,
-                        message.Message,
+                        exception.Message,
                         serviceController.Status));
             }
         }
