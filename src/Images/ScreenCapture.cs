@@ -42,7 +42,7 @@ namespace Testing.Helpers.Images
             /// <summary>
             /// The raster operation that copies the source pixels unchanged.
             /// </summary>
-            public const Int32 SRCCOPY = 13369376;
+            public const Int32 SRCCOPY = 0x00CC0020;
 
             /// <summary>
             /// BitBlt - fastest way copying images.
