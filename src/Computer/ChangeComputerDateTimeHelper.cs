@@ -28,9 +28,7 @@ namespace Testing.Helpers.Computer
         {
             // The local time is read before the clock is set, so the returned offset is the target
             // minus the current local time.
-            DateTime currentDateTime = DateTime.Now;
-
-            var timeSpan = dateTime.Subtract(currentDateTime);
+            var timeSpan = dateTime.Subtract(DateTime.Now);
 
             SetComputerDateTime(dateTime);
             return timeSpan;

@@ -40,10 +40,8 @@ namespace Testing.Helpers.Confiuration
         public ConfigFileManager(string exePath)
         {
             // OpenExeConfiguration reads the file named exePath plus ".config".
-            var customConfiguration = ConfigurationManager.OpenExeConfiguration(exePath);
-            _appConfiguration = customConfiguration;
-            var appSection = customConfiguration.AppSettings;
-            _appSettings = appSection.Settings;
+            _appConfiguration = ConfigurationManager.OpenExeConfiguration(exePath);
+            _appSettings = _appConfiguration.AppSettings.Settings;
         }
 
         /// <summary>

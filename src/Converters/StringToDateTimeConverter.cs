@@ -17,8 +17,7 @@ namespace Testing.Helpers.Converters
         {
             // An empty string yields null, a null string throws, and any other text that does not
             // parse throws a FormatException.
-            DateTime? dateTime = dateTimeStr.Length != 0 ? (DateTime?) DateTime.Parse(dateTimeStr,provider) : null;
-            return dateTime;
+            return dateTimeStr.Length != 0 ? (DateTime?) DateTime.Parse(dateTimeStr, provider) : null;
         }
     }
 }

@@ -19,8 +19,7 @@ namespace Testing.Helpers.Images
             // on Bitmap; a cropArea outside the image throws.
             using (var bitmapImage = new Bitmap(img))
             {
-                Bitmap croppedImage = bitmapImage.Clone(cropArea, bitmapImage.PixelFormat);
-                return croppedImage;
+                return bitmapImage.Clone(cropArea, bitmapImage.PixelFormat);
             }
         }
     }

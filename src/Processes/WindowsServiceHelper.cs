@@ -38,8 +38,7 @@ namespace Testing.Helpers.Processes
         public static void UninstallService(string servicePath, int timeout)
         {
             // The path is quoted, so a path containing spaces stays one InstallUtil argument.
-            string args = "/u \"" + servicePath + "\"";
-            ManageServiceInstallation(args, timeout);
+            ManageServiceInstallation("/u \"" + servicePath + "\"", timeout);
         }
 
         /// <summary>
